@@ -34,7 +34,7 @@ namespace Quest.Toad.Controls
         /// properties whose names end in Images or ImageList, because those take an image source
         /// typed as object.
         /// </summary>
-        private static bool CanSetAssignment(PropertyInfo property)
+        internal static bool CanSetAssignment(PropertyInfo property)
         {
             if (property.CanWrite)
             {

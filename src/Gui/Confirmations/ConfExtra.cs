@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Quest.Toad.Data;
 using Quest.Toad.Plugin;
 using Quest.Toad.Settings;
 
