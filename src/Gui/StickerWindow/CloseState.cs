@@ -5,14 +5,6 @@ namespace Quest.Toad.Gui.StickerWindow
     /// </summary>
     public enum CloseState
     {
-        /// <summary>
-        /// Its control finished and closed the window.
-        /// </summary>
-        Closed,
-
-        /// <summary>
-        /// The user closed the window.
-        /// </summary>
-        Cancelled
+        Closed
     }
 }
