@@ -108,13 +108,13 @@ namespace Quest.Toad.Db {
 				if(res == 0) {
                     res = version.CompareTo(sv.version);
 					if(res == 0) {
-					    // With equal database and version, a null category sorts after a set one
-					    // only if sv.category is set; two nulls compare equal.
+					    // With equal database and version, a null category sorts before a set one;
+					    // two nulls compare equal.
 					    if (category != null)
 					        res = category.CompareTo(sv.category);
 					    else
 					        if (sv.category != null)
-					            res = 1;
+					            res = -1;
 					        else
 					            res = 0;
 					}

@@ -55,8 +55,9 @@ namespace Quest.Toad.Gui.StickerWindow
             this.SizeEffect = this.SizeEffect == AnimationSizeEffect.Default ? defaultConfig.SizeEffect : this.SizeEffect;
             this.Point = this.Point == AnimationPoint.Default ? defaultConfig.Point : this.Point;
             this.ShowAnimation = this.ShowAnimation == DefaultBoolean.Default ? defaultConfig.ShowAnimation : this.ShowAnimation;
-            // A StepFactor of 0 means unset. StepPeriod is returned as set, with no fallback.
+            // A StepFactor or StepPeriod of 0 means unset.
             this.StepFactor = this.StepFactor == 0 ? defaultConfig.StepFactor : this.StepFactor;
+            this.StepPeriod = this.StepPeriod == 0 ? defaultConfig.StepPeriod : this.StepPeriod;
             return this;
         }
     }

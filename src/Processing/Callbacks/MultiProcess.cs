@@ -529,6 +529,20 @@ namespace Quest.Toad.Processing.Callbacks
             }
 
             /// <summary>
+            /// Moves the interval and the limit to the next process, as Calculate does.
+            /// </summary>
+            public override bool NextProcess()
+            {
+                var result = base.NextProcess();
+                if (result)
+                {
+                    m_currentInterval = m_currentProcess.Factor - Processes[m_currentProcess.Id - 1].Factor;
+                    m_currentPercentLimit = Processes[m_currentProcess.Id - 1].Factor;
+                }
+                return result;
+            }
+
+            /// <summary>
             /// Example with Factors 30, 70, 100: the first event from process 1 at 50%, while
             /// process 0 is current, gives 30 + 50*40/100 = 50.
             /// </summary>
