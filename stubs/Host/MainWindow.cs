@@ -5,7 +5,6 @@ namespace Host
     using System;
     using System.Collections.Generic;
     using System.Drawing;
-    using System.Reflection;
     using System.Windows.Forms;
     using Quest.Toad.Db;
     using Quest.Toad.Gui;
