@@ -194,8 +194,7 @@ namespace Quest.Toad.Gui
 					if (!Plugin.Plugin.InDesignMode)
 					{
 						// This re-runs activation handling against the current active document. If
-						// this form is active, the main-form key hooks are attached now that
-						// KeyPreview is on.
+						// this form is active, the main-form key hooks follow KeyPreview.
 						CurrentDocumentChangedEvent(null, new EditControlEventArgs(Plugin.Plugin.MainForm.ActiveDocument, null));
 					}
 				}
@@ -218,12 +217,12 @@ namespace Quest.Toad.Gui
 			Form form = Plugin.Plugin.MainForm.GetForm();
 			if (ReferenceEquals(args.Control, this))
 			{
+				// The hooks are removed first, so that KeyPreview off unhooks the active form and
+				// activating it again hooks it only once.
+				form.KeyDown -= new KeyEventHandler(MainForm_KeyDown);
+				form.KeyUp -= new KeyEventHandler(MainForm_KeyUp);
 				if (keyPreview)
 				{
-					// These handlers are added each time this form becomes active. Matching
-					// removals only happen when another document activates or on Dispose.
-					// Activating the same form twice without a change in between would add them
-					// twice.
 					form.KeyDown += new KeyEventHandler(MainForm_KeyDown);
 					form.KeyUp += new KeyEventHandler(MainForm_KeyUp);
 				}

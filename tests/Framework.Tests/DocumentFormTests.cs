@@ -296,9 +296,13 @@ namespace Framework.Tests
                 document.KeyPreview = true;
                 onKeyDown.Invoke(main, new object[] { new KeyEventArgs(Keys.B) });
                 onKeyUp.Invoke(main, new object[] { new KeyEventArgs(Keys.B) });
+                document.KeyPreview = false;
+                onKeyDown.Invoke(main, new object[] { new KeyEventArgs(Keys.F10) });
+                document.KeyPreview = true;
+                onKeyDown.Invoke(main, new object[] { new KeyEventArgs(Keys.F11) });
                 DocumentForm.CreateDocument(typeof(SampleDocument), m_connection);
                 onKeyDown.Invoke(main, new object[] { new KeyEventArgs(Keys.C) });
-                Assert.Equal("B B", string.Join(" ", keys));
+                Assert.Equal("B B F11", string.Join(" ", keys));
             });
         }
 
