@@ -271,6 +271,7 @@ namespace Quest.Toad.Db {
 						throw new Exceptions.BaseException(
 							string.Format("Tried to add an SQL statement that already existed ({0})", name));
 					stdata.OriginalDescription = description;
+					FillLoadedDescription(stdata, description);
 					if(ver != null)
 					{
 						// The loaded Sql is kept as the current text, so the user edit survives
@@ -287,6 +288,17 @@ namespace Quest.Toad.Db {
 			}
 		}
 
+		/// <summary>
+		/// The code's description stands where the loaded file left it alone (null); one edited
+		/// in the file stays, and one removed there ("") stays removed.
+		/// </summary>
+		private static void FillLoadedDescription(StoredSql stdata, string description) {
+			if(stdata.Description == null)
+				stdata.Description = description;
+			else if(stdata.Description.Length == 0)
+				stdata.Description = null;
+		}
+
 		public static void Add(Type type, string name, string description, string sql, string database, string version) {
 			Add(type.FullName + '.' + name, description, sql, database, version);
 		}
@@ -300,6 +312,7 @@ namespace Quest.Toad.Db {
 						throw new Exceptions.BaseException(
 							string.Format("Tried to add an SQL statement that already existed ({0})", name));
 			   		stdata.OriginalDescription = description;
+					FillLoadedDescription(stdata, description);
 				} else {
 					dictionary.Add(name, new StoredSql(description));
 				}
@@ -636,8 +649,9 @@ namespace Quest.Toad.Db {
 						if(version.HasAttribute("Description")) {
 							stdata.Description = version.GetAttribute("Description");
 							// An empty attribute means the description was removed, restoring the
-							// null that Remove set.
-							if(stdata.Description.Length == 0)
+							// null that Remove set. Before code registers the entry it stays empty,
+							// so that Add tells a removal from no edit.
+							if(stdata.Description.Length == 0 && stdata.OriginalDescription != null)
 								stdata.Description = null;
 						}
 						foreach(XmlElement ver in version.ChildNodes) {

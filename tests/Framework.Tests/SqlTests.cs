@@ -112,6 +112,38 @@ namespace Framework.Tests
         }
 
         [Fact]
+        public void AStatementRegisteredAfterInitKeepsTheDescriptionThatTheFileLeftAlone()
+        {
+            SortedDictionary<string, Sql.StoredSql> saved = Sql.GetDictionaryState();
+            try
+            {
+                Sql.Add("SqlTests.Late", "code text", "select 9", "Oracle", "9.2");
+                Sql.Add("SqlTests.LateEdited", "code text", "select 9", "Oracle", "9.2");
+                Sql.Add("SqlTests.LateRemoved", "code text");
+                new Sql("SqlTests.Late").Versions[0].Sql = "select edited";
+                new Sql("SqlTests.LateEdited").Description = "user text";
+                Sql.Remove("SqlTests.LateRemoved");
+                Sql.SaveState();
+
+                Sql.SetDictionaryState(new SortedDictionary<string, Sql.StoredSql>());
+                Sql.Init();
+                Sql.Add("SqlTests.Late", "code text", "select 9", "Oracle", "9.2");
+                Sql.Add("SqlTests.LateEdited", "code text", "select 9", "Oracle", "9.2");
+                Sql.Add("SqlTests.LateRemoved", "code text");
+
+                Sql late = new Sql("SqlTests.Late");
+                Assert.Equal("code text", late.Description);
+                Assert.Equal("select edited", late.String(Conn("Oracle", "9.2")));
+                Assert.Equal("user text", new Sql("SqlTests.LateEdited").Description);
+                Assert.Null(new Sql("SqlTests.LateRemoved").Description);
+            }
+            finally
+            {
+                Sql.SetDictionaryState(saved);
+            }
+        }
+
+        [Fact]
         public void TheDictionaryStateIsADeepCopy()
         {
             Sql sql = new Sql("SqlTests.State", "objects", "select 9", "Oracle", "9.2");
