@@ -216,16 +216,27 @@ namespace Framework.Tests
             {
                 CheckBox extraControl = new CheckBox { Text = "remember" };
                 List<string> texts = null;
+                string text = "Save changes to Untitled3?";
+                List<string> outside = new List<string>();
                 Ui.WhenShown<ConfirmationForm>(form =>
                 {
                     texts = AllControls(form).Select(c => c.Text).ToList();
                     Assert.Contains(extraControl, AllControls(form));
+                    foreach (Control control in AllControls(form).Where(c => c is Button || c is Label || c == extraControl))
+                    {
+                        Rectangle bounds = form.RectangleToClient(control.RectangleToScreen(control.ClientRectangle));
+                        if (!form.ClientRectangle.Contains(bounds) || control.Width < control.PreferredSize.Width)
+                        {
+                            outside.Add(control.Text);
+                        }
+                    }
                     FindButton(form, DialogResult.No).PerformClick();
                 });
-                DialogResult result = ConfirmationForm.Show(ConfirmationButtons.OnlyYesNoCancel, SystemIcons.Question, "Modified File", "Save changes?", new ConfExtra("extra text"), new ConfExtra(extraControl));
+                DialogResult result = ConfirmationForm.Show(ConfirmationButtons.OnlyYesNoCancel, SystemIcons.Question, "Modified File", text, new ConfExtra("Remember my answer"), new ConfExtra(extraControl));
                 Assert.Equal(DialogResult.No, result);
-                Assert.Contains("Save changes?", texts);
-                Assert.Contains("extra text", texts);
+                Assert.Contains(text, texts);
+                Assert.Contains("Remember my answer", texts);
+                Assert.Empty(outside);
                 Assert.False(extraControl.IsDisposed);
             });
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -17,36 +18,58 @@ namespace Quest.Toad.Gui.Confirmations
 			MinimizeBox = false;
 			MaximizeBox = false;
 			ShowInTaskbar = false;
-			AutoSize = true;
-			AutoSizeMode = AutoSizeMode.GrowAndShrink;
-
-			FlowLayoutPanel content = new FlowLayoutPanel();
-			content.FlowDirection = FlowDirection.TopDown;
-			content.AutoSize = true;
-			content.Padding = new Padding(8);
-			content.Controls.Add(new PictureBox { Image = icon.ToBitmap(), SizeMode = PictureBoxSizeMode.AutoSize });
-			content.Controls.Add(new Label { Text = text, AutoSize = true });
+			// Each control is placed from its own size: the icon, beside it the text and each
+			// extra one below another, and under them the buttons in one row.
+			const int margin = 12;
+			const int gap = 6;
+			PictureBox picture = new PictureBox { Image = icon.ToBitmap(), SizeMode = PictureBoxSizeMode.AutoSize, Location = new Point(margin, margin) };
+			Controls.Add(picture);
+			List<Control> lines = new List<Control>();
+			lines.Add(new Label { Text = text, AutoSize = true });
 			foreach (ConfParam parameter in parameters)
 			{
 				ConfExtra extra = parameter as ConfExtra;
 				if (extra != null)
 				{
-					content.Controls.Add(extra.Control ?? new Label { Text = extra.Text, AutoSize = true });
+					lines.Add(extra.Control ?? new Label { Text = extra.Text, AutoSize = true });
 				}
 			}
+			int top = margin;
+			int right = picture.Right;
+			foreach (Control line in lines)
+			{
+				Size preferred = line.PreferredSize;
+				line.Bounds = new Rectangle(picture.Right + margin, top, Math.Max(line.Width, preferred.Width), Math.Max(line.Height, preferred.Height));
+				Controls.Add(line);
+				top = line.Bottom + gap;
+				right = Math.Max(right, line.Right);
+			}
 
-			FlowLayoutPanel buttonPanel = new FlowLayoutPanel();
-			buttonPanel.AutoSize = true;
+			List<Button> buttonRow = new List<Button>();
 			if (buttons == ConfirmationButtons.OnlyYesNoCancel)
 			{
-				buttonPanel.Controls.Add(new Button { Text = "&Yes", DialogResult = DialogResult.Yes });
-				buttonPanel.Controls.Add(new Button { Text = "&No", DialogResult = DialogResult.No });
+				buttonRow.Add(new Button { Text = "&Yes", DialogResult = DialogResult.Yes });
+				buttonRow.Add(new Button { Text = "&No", DialogResult = DialogResult.No });
 				Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-				buttonPanel.Controls.Add(cancel);
+				buttonRow.Add(cancel);
 				CancelButton = cancel;
 			}
-			content.Controls.Add(buttonPanel);
-			Controls.Add(content);
+			int rowWidth = 0;
+			int rowHeight = 0;
+			foreach (Button button in buttonRow)
+			{
+				rowWidth += button.Width + (rowWidth == 0 ? 0 : gap);
+				rowHeight = Math.Max(rowHeight, button.Height);
+			}
+			top = Math.Max(top, picture.Bottom + gap) + gap;
+			ClientSize = new Size(Math.Max(right, margin + rowWidth) + margin, top + rowHeight + margin);
+			int left = ClientSize.Width - margin - rowWidth;
+			foreach (Button button in buttonRow)
+			{
+				button.Location = new Point(left, top);
+				Controls.Add(button);
+				left = button.Right + gap;
+			}
 		}
 
 		/// <summary>
