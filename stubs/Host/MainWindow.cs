@@ -94,6 +94,7 @@ namespace Host
             DocumentTab tab = new DocumentTab(document);
             IEditControl editControl = document;
             editControl.StatusChanged += (sender, e) => UpdateEditControlCaption(document);
+            document.ConnectionChanged += (sender, e) => UpdateEditControlCaption(document);
             m_tabs.TabPages.Add(tab);
             UpdateEditControlCaption(document);
             ActiveDocument = document;
@@ -153,6 +154,22 @@ namespace Host
             Plugin.RaiseConnectionEvent(sink => sink.ConnectionClosingHandler(this, closingArgs));
             ConnectionEventArgs args = new ConnectionEventArgs(connection);
             Plugin.RaiseConnectionEvent(sink => sink.ConnectionClosedHandler(this, args));
+        }
+
+        /// <summary>
+        /// Asks each document whether it may close; the window stays open when one says no.
+        /// </summary>
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            foreach (IDocumentForm document in Documents)
+            {
+                if (!document.CanClose)
+                {
+                    e.Cancel = true;
+                    break;
+                }
+            }
+            base.OnFormClosing(e);
         }
 
         private DocumentTab FindTab(DocumentForm document)

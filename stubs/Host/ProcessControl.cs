@@ -97,9 +97,25 @@ namespace Host
             worker.Start();
         }
 
+        /// <summary>
+        /// Once its window is closed the control is gone, and what the worker still sends is
+        /// dropped.
+        /// </summary>
         private void OnUiThread(MethodInvoker action)
         {
-            BeginInvoke(action);
+            try
+            {
+                BeginInvoke(new MethodInvoker(() =>
+                {
+                    if (!IsDisposed)
+                    {
+                        action();
+                    }
+                }));
+            }
+            catch (InvalidOperationException)
+            {
+            }
         }
     }
 }

@@ -25,11 +25,24 @@ namespace Host
         public void Show(Control control, StickerWindowConfig config, Action<Control> shown, Action<Control, CloseState> closed)
         {
             Form window = new Form();
-            window.FormBorderStyle = config.RealShowBorder ? (config.RealSizable ? FormBorderStyle.SizableToolWindow : FormBorderStyle.FixedToolWindow) : FormBorderStyle.None;
-            window.Text = config.RealCaption.Text ?? "";
+            if (config.RealCaption.ShowCaption == DefaultBoolean.True)
+            {
+                window.FormBorderStyle = config.RealShowBorder ? (config.RealSizable ? FormBorderStyle.SizableToolWindow : FormBorderStyle.FixedToolWindow) : FormBorderStyle.None;
+                window.Text = config.RealCaption.Text ?? "";
+            }
+            else
+            {
+                // No title bar: a border alone, drawn in the window's padding.
+                window.FormBorderStyle = FormBorderStyle.None;
+                if (config.RealShowBorder)
+                {
+                    window.Padding = new Padding(1);
+                    window.Paint += (sender, e) => ControlPaint.DrawBorder(e.Graphics, window.ClientRectangle, SystemColors.ControlDark, ButtonBorderStyle.Solid);
+                }
+            }
             window.ShowInTaskbar = false;
             window.StartPosition = FormStartPosition.Manual;
-            window.ClientSize = control.Size;
+            window.ClientSize = control.Size + window.Padding.Size;
             control.Dock = DockStyle.Fill;
             window.Controls.Add(control);
             Rectangle bounds = m_owner.RectangleToScreen(m_owner.ClientRectangle);
