@@ -102,6 +102,7 @@ namespace Framework.Tests
                 Sql.Add("SqlTests.Saved", "objects", "select 9", "Oracle", "9.2");
 
                 Assert.Equal("select edited", sql.String(Conn("Oracle", "9.2")));
+                Assert.Equal("objects", sql.Description);
                 Assert.Equal("select 9", sql.Versions[0].OriginalSql);
                 Assert.True(sql.Modified);
             }
@@ -112,28 +113,22 @@ namespace Framework.Tests
         }
 
         [Fact]
-        public void AStatementRegisteredAfterInitKeepsTheDescriptionThatTheFileLeftAlone()
+        public void ADescriptionEditedOrRemovedInTheFileStaysWhenTheStatementIsRegistered()
         {
             SortedDictionary<string, Sql.StoredSql> saved = Sql.GetDictionaryState();
             try
             {
-                Sql.Add("SqlTests.Late", "code text", "select 9", "Oracle", "9.2");
                 Sql.Add("SqlTests.LateEdited", "code text", "select 9", "Oracle", "9.2");
                 Sql.Add("SqlTests.LateRemoved", "code text");
-                new Sql("SqlTests.Late").Versions[0].Sql = "select edited";
                 new Sql("SqlTests.LateEdited").Description = "user text";
                 Sql.Remove("SqlTests.LateRemoved");
                 Sql.SaveState();
 
                 Sql.SetDictionaryState(new SortedDictionary<string, Sql.StoredSql>());
                 Sql.Init();
-                Sql.Add("SqlTests.Late", "code text", "select 9", "Oracle", "9.2");
                 Sql.Add("SqlTests.LateEdited", "code text", "select 9", "Oracle", "9.2");
                 Sql.Add("SqlTests.LateRemoved", "code text");
 
-                Sql late = new Sql("SqlTests.Late");
-                Assert.Equal("code text", late.Description);
-                Assert.Equal("select edited", late.String(Conn("Oracle", "9.2")));
                 Assert.Equal("user text", new Sql("SqlTests.LateEdited").Description);
                 Assert.Null(new Sql("SqlTests.LateRemoved").Description);
             }
