@@ -285,6 +285,8 @@ namespace Quest.Toad.Db {
 				}
 				ver = new SqlVersion(sql, database, version);
 				stdata.Versions.Add(ver);
+				// Versions a loaded file created may lie on either side of this one.
+				stdata.Versions.Sort();
 			}
 		}
 
@@ -664,8 +666,8 @@ namespace Quest.Toad.Db {
 						    else
 						        ver_category = null;
                             
-							// Loaded versions are appended without sorting; a later AddVersion
-							// call sorts them.
+							// Loaded versions are appended without sorting; a later Add or
+							// AddVersion call sorts them.
 							SqlVersion sv = stdata.FindVersion(ver_database, ver_version, ver_category);
 							if(sv == null) {
 								sv = new SqlVersion(null, ver_database, ver_version, ver_category);

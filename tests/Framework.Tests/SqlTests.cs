@@ -93,15 +93,16 @@ namespace Framework.Tests
             try
             {
                 Sql sql = new Sql("SqlTests.Saved", "objects", "select 9", "Oracle", "9.2");
-                sql.Versions[0].Sql = "select edited";
+                sql.Add("select 10", "Oracle", "10.2").Sql = "select edited";
                 Sql.SaveState();
                 Assert.True(File.Exists(Path.Combine(Plugin.ApplicationDataDirectory, "SqlDictionary.xml")));
 
                 Sql.SetDictionaryState(new SortedDictionary<string, Sql.StoredSql>());
                 Sql.Init();
                 Sql.Add("SqlTests.Saved", "objects", "select 9", "Oracle", "9.2");
+                sql.Add("select 10", "Oracle", "10.2");
 
-                Assert.Equal("select edited", sql.String(Conn("Oracle", "9.2")));
+                Assert.Equal("select edited", sql.String(Conn("Oracle", "10.2")));
                 Assert.Equal("objects", sql.Description);
                 Assert.Equal("select 9", sql.Versions[0].OriginalSql);
                 Assert.True(sql.Modified);
