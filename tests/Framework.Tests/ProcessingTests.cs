@@ -16,6 +16,7 @@ namespace Framework.Tests
             MultiProcess multiProcess = new MultiProcess(MultiProcessTypes.StepByStep, parent);
             multiProcess.AddProcesses(3);
             multiProcess.BeginProcess();
+            Assert.Same(multiProcess[0], multiProcess.NextProcess());
 
             multiProcess[0].SendPercent(100);
             Assert.Equal(33, parent.CurrentPercent);

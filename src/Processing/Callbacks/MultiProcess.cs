@@ -61,6 +61,11 @@ namespace Quest.Toad.Processing.Callbacks
         /// Current multi process strategy.
         /// </summary>
         private CallBackStrategy m_strategy;
+
+        /// <summary>
+        /// Set by BeginProcess until NextProcess hands out the first process.
+        /// </summary>
+        private bool m_firstProcessPending;
         #endregion
 
         #region Constructors
@@ -218,6 +223,7 @@ namespace Quest.Toad.Processing.Callbacks
             // GetStrategy sets the status to Processing and throws when no process has been added.
             base.BeginProcess();
             m_strategy = GetStrategy();
+            m_firstProcessPending = true;
         }
 
         /// <summary>
@@ -229,8 +235,15 @@ namespace Quest.Toad.Processing.Callbacks
             if (ReferenceEquals(m_strategy, null))
             {
                 // The first call without BeginProcess builds the strategy and returns process 0
-                // without advancing. Later calls advance and return null after the last process.
+                // without advancing, as the first call after BeginProcess does below. Later calls
+                // advance and return null after the last process.
                 m_strategy = GetStrategy();
+                m_firstProcessPending = false;
+                return m_strategy.CurrentProcess.CallBack;
+            }
+            if (m_firstProcessPending)
+            {
+                m_firstProcessPending = false;
                 return m_strategy.CurrentProcess.CallBack;
             }
 
@@ -317,8 +330,6 @@ namespace Quest.Toad.Processing.Callbacks
                 // Updates are dropped once the total reaches 100 or processing has ended.
                 return;
             }
-            // Calculate percent.
-            var percent = m_strategy.Calculate(e);
             // If we still processing.
             if (m_status == MultiProcessStatuses.Processing)
             {
@@ -326,11 +337,11 @@ namespace Quest.Toad.Processing.Callbacks
                 // Lock object for avoid parallelism.
                 lock (m_parallelSyncObj)
                 {
-                    // Check process status.
+                    // Check process status; EndProcess clears the strategy under this lock.
                     if (m_status == MultiProcessStatuses.Processing)
                     {
-                        // Send message.
-                        this.SendPercent(percent);
+                        // Calculate percent and send message.
+                        this.SendPercent(m_strategy.Calculate(e));
                     }
                 }
             }
