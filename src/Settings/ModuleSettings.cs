@@ -450,6 +450,7 @@ namespace Quest.Toad.Settings
                 finally
                 {
                     ms.Dispose();
+                    sha1.Dispose();
                 }
             }
 
