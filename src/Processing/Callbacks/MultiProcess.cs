@@ -63,7 +63,7 @@ namespace Quest.Toad.Processing.Callbacks
         private CallBackStrategy m_strategy;
 
         /// <summary>
-        /// Set by BeginProcess until NextProcess hands out the first process.
+        /// Set when the strategy is built, until NextProcess hands out its first process.
         /// </summary>
         private bool m_firstProcessPending;
         #endregion
@@ -234,13 +234,12 @@ namespace Quest.Toad.Processing.Callbacks
             // If callBackStrategy is null then create
             if (ReferenceEquals(m_strategy, null))
             {
-                // The first call without BeginProcess builds the strategy and returns process 0
-                // without advancing, as the first call after BeginProcess does below. Later calls
-                // advance and return null after the last process.
+                // The first call without BeginProcess builds the strategy, as BeginProcess does.
                 m_strategy = GetStrategy();
-                m_firstProcessPending = false;
-                return m_strategy.CurrentProcess.CallBack;
+                m_firstProcessPending = true;
             }
+            // The first call returns process 0 without advancing. Later calls advance and return
+            // null after the last process.
             if (m_firstProcessPending)
             {
                 m_firstProcessPending = false;
