@@ -387,9 +387,9 @@ namespace Quest.Toad.Gui
 					{
 						documentNumberTable.Add(fullName, 0);
 					}
-					int num = (int)documentNumberTable[fullName];
-					documentNumberTable[fullName] = ++num;
-					documentNumber = num;
+					int number = (int)documentNumberTable[fullName];
+					documentNumberTable[fullName] = ++number;
+					documentNumber = number;
 				}
 				return documentNumber;
 			}
@@ -402,8 +402,8 @@ namespace Quest.Toad.Gui
 		{
 			get
 			{
-				bool flag = !IsModified;
-				if (!flag)
+				bool canClose = !IsModified;
+				if (!canClose)
 				{
 					string text = PluginImplementation.GetString(typeof(DocumentForm), "Save changes to {0}?", ShortDisplayFileName);
 					DialogResult dialogResult = ConfirmationForm.Show(ConfirmationButtons.OnlyYesNoCancel, SystemIcons.Question, PluginImplementation.GetString(typeof(DocumentForm), "Modified File"), text);
@@ -413,12 +413,12 @@ namespace Quest.Toad.Gui
 					{
 						dialogResult = DialogResult.Cancel;
 					}
-					flag = (dialogResult != DialogResult.Cancel);
+					canClose = (dialogResult != DialogResult.Cancel);
 					// A No answer clears IsModified, so a second CanClose call will not prompt
 					// again.
-					IsModified = !flag;
+					IsModified = !canClose;
 				}
-				return flag;
+				return canClose;
 			}
 		}
 		private bool canUndo;
@@ -998,12 +998,12 @@ namespace Quest.Toad.Gui
 					stringBuilder.Append(PluginImplementation.GetString(typeof(DocumentForm), "Category: {0}", Connection.ConnectOptions.Category.Name));
 				}
 			}
-			string text = DocumentPreview();
-			if (!string.IsNullOrEmpty(text))
+			string preview = DocumentPreview();
+			if (!string.IsNullOrEmpty(preview))
 			{
 				stringBuilder.Append(Environment.NewLine);
 				stringBuilder.Append("Preview: ");
-				stringBuilder.Append(text);
+				stringBuilder.Append(preview);
 			}
 			return stringBuilder.ToString();
 		}
@@ -1030,37 +1030,37 @@ namespace Quest.Toad.Gui
 		private string buildCaption(bool shortForm)
 		{
 			string fileName = "";
-			string text = "";
+			string modifier = "";
 			if (IsModified)
 			{
-				text = "*";
+				modifier = "*";
 			}
-			string text2 = ModuleCaption();
+			string moduleCaption = ModuleCaption();
 			// This cast throws if the setting is missing or is not a bool.
-			bool flag = (bool)ModuleSettings.GetSetting(null, "ShowConnectionInfoOnDocumentTabs");
-			if (flag && Connection != null)
+			bool showConnectionInfo = (bool)ModuleSettings.GetSetting(null, "ShowConnectionInfoOnDocumentTabs");
+			if (showConnectionInfo && Connection != null)
 			{
 				// When the connection name equals its long description, the short description is
 				// used as the prefix instead.
 				if (Connection.ConnectOptions.Name == Connection.ConnectOptions.DescriptionLong)
 				{
-					text2 = Connection.ConnectOptions.DescriptionShort + " " + text2;
+					moduleCaption = Connection.ConnectOptions.DescriptionShort + " " + moduleCaption;
 				}
 				else
 				{
-					text2 = Connection.ConnectOptions.Name + " " + text2;
+					moduleCaption = Connection.ConnectOptions.Name + " " + moduleCaption;
 				}
 			}
 			// DocumentContext takes priority over any file name.
 			if (!string.IsNullOrEmpty(DocumentContext))
 			{
-				return ConcatCaption(text2, DocumentContext, text);
+				return ConcatCaption(moduleCaption, DocumentContext, modifier);
 			}
 			// A document that does not support files and has no file name shows just the module
 			// caption, with no "Untitled" suffix.
 			if (!SupportsFiles && FileName == null)
 			{
-				return text2;
+				return moduleCaption;
 			}
 			try
 			{
@@ -1088,13 +1088,13 @@ namespace Quest.Toad.Gui
 					fileName = PluginImplementation.GetString(typeof(DocumentForm), "Untitled{0}", DocumentNumber);
 				}
 			}
-			return ConcatCaption(text2, fileName, text);
+			return ConcatCaption(moduleCaption, fileName, modifier);
 		}
 		private static string ConcatCaption(string moduleCaption, string fileName, string modifier)
 		{
 			// With an empty module caption the leading space is dropped. For example, ("",
 			// "a.sql", "*") gives "a.sql*".
-			return string.Format((string.IsNullOrEmpty(moduleCaption) == true) ? "{1}{2}" : "{0} {1}{2}", moduleCaption, fileName, modifier);
+			return string.Format(string.IsNullOrEmpty(moduleCaption) ? "{1}{2}" : "{0} {1}{2}", moduleCaption, fileName, modifier);
 		}
 		public virtual string DocumentPreview()
 		{
@@ -1323,16 +1323,16 @@ namespace Quest.Toad.Gui
 			config.ShowBorder = DefaultBoolean.True;
 			config.Sizable = DefaultBoolean.False;
 			config.Movable = DefaultBoolean.False;
-			AnimationConfig animationConfig = default(AnimationConfig);
-			animationConfig.LocationEffect = Gui.StickerWindow.Animations.AnimationLocationEffect.LineMove;
-			animationConfig.SizeEffect = Gui.StickerWindow.Animations.AnimationSizeEffect.SlideFromLeftTopCorner;
-			animationConfig.Point = AnimationPoint.MouseLocation;
-			config.AnimationOpen = animationConfig;
-			AnimationConfig animationConfig2 = default(AnimationConfig);
-			animationConfig2.LocationEffect = Gui.StickerWindow.Animations.AnimationLocationEffect.LineMove;
-			animationConfig2.SizeEffect = Gui.StickerWindow.Animations.AnimationSizeEffect.SlideFromRightBottomCorner;
-			animationConfig2.Point = AnimationPoint.ParentBottomRightCorner;
-			config.AnimationClose = animationConfig2;
+			AnimationConfig openAnimation = default(AnimationConfig);
+			openAnimation.LocationEffect = Gui.StickerWindow.Animations.AnimationLocationEffect.LineMove;
+			openAnimation.SizeEffect = Gui.StickerWindow.Animations.AnimationSizeEffect.SlideFromLeftTopCorner;
+			openAnimation.Point = AnimationPoint.MouseLocation;
+			config.AnimationOpen = openAnimation;
+			AnimationConfig closeAnimation = default(AnimationConfig);
+			closeAnimation.LocationEffect = Gui.StickerWindow.Animations.AnimationLocationEffect.LineMove;
+			closeAnimation.SizeEffect = Gui.StickerWindow.Animations.AnimationSizeEffect.SlideFromRightBottomCorner;
+			closeAnimation.Point = AnimationPoint.ParentBottomRightCorner;
+			config.AnimationClose = closeAnimation;
 			config.VAlign = VAlignment.Center;
 			config.HAlign = HAlignment.Center;
 			ms_defaultRunTaskConfig = config;
