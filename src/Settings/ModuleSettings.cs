@@ -82,15 +82,15 @@ namespace Quest.Toad.Settings
         public static object GetSetting(string settingId, string name)
         {
             object obj = PluginImplementation.ModuleSettingsFetch(settingId);
-            string[] m = name.Split('.');
-            foreach (string m1 in m)
+            string[] propertyNames = name.Split('.');
+            foreach (string propertyName in propertyNames)
             {
                 if (obj == null)
                 {
                     break;
                 }
 
-                PropertyInfo info = obj.GetType().GetProperty(m1);
+                PropertyInfo info = obj.GetType().GetProperty(propertyName);
                 if (info != null)
                 {
                     obj = info.GetValue(obj, null);

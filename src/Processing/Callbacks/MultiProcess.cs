@@ -147,7 +147,7 @@ namespace Quest.Toad.Processing.Callbacks
         }
 
         /// <summary>
-        /// Adds process <see cref="SingleProcess"/> with specified weight <see cref="SingleProcess.Weight"/>.
+        /// Adds process <see cref="SingleProcess"/> with specified weight <see cref="SingleProcess.Factor"/>.
         /// </summary>
         /// <param name="processWeightOrPercentLimit">Process weight or process percent limitation.</param>
         /// <returns>Process id.</returns>
@@ -187,7 +187,7 @@ namespace Quest.Toad.Processing.Callbacks
         }
 
         /// <summary>
-        /// Adds range of processes ith specified weight<see cref="SingleProcess.Weight"/>.
+        /// Adds range of processes ith specified weight<see cref="SingleProcess.Factor"/>.
         /// </summary>
         /// <param name="processWeightOrPercentLimits">Process weights or process percent limitations.</param>
         public void AddRangeProcess(params int[] processWeightOrPercentLimits)
